@@ -633,7 +633,7 @@ namespace CydeDex.utility
                     xssfworkbook = null;
                 }
             }
-            return "/Excel/" + csvName + ".xlsx";
+            return "/excel/" + csvName + ".xlsx";
         }
         /// <summary>
         /// 设置标题
