@@ -300,8 +300,8 @@ namespace CydeDex.utility
                 case "System.Int32":
                 case "System.Int64":
                 case "System.Byte":
-                    int intV = 0;
-                    int.TryParse(drValue, out intV);
+                    long intV = 0;
+                    long.TryParse(drValue, out intV);
                     newCell.SetCellValue(intV);
                     break;
                 case "System.Decimal":

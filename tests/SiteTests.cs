@@ -100,7 +100,7 @@ namespace CydeDex.utility.Tests
         public void Export_WritesValuesByColumnTypeAndHidesColumns()
         {
             string link = Post("job", "export", "sheet", "Goods", "hidden", "1",
-                "rows", "[{\"name\":\"pen\",\"count\":2,\"price\":1.256,\"ok\":true}]");
+                "rows", "[{\"name\":\"pen\",\"count\":2,\"price\":1.256,\"ok\":true},{\"name\":\"ink\",\"count\":3000000000,\"price\":0,\"ok\":false}]");
             ISheet sheet = Sheet(link);
             Assert.Equal("Goods", sheet.SheetName);
             Assert.Equal("count", sheet.GetRow(0).GetCell(1).StringCellValue);
@@ -109,6 +109,7 @@ namespace CydeDex.utility.Tests
             Assert.Equal(2, row.GetCell(1).NumericCellValue);
             Assert.Equal(1.26, row.GetCell(2).NumericCellValue);
             Assert.True(row.GetCell(3).BooleanCellValue);
+            Assert.Equal(3000000000, sheet.GetRow(2).GetCell(1).NumericCellValue);
             Assert.True(sheet.IsColumnHidden(1));
             Assert.False(sheet.IsColumnHidden(0));
         }
