@@ -13,7 +13,7 @@ namespace CydeDex.utility
         /// <returns></returns>
         public static DateTime GetDateTimeFromXml(long dateTimeFromXml)
         {
-            return BaseTime.AddTicks((dateTimeFromXml + 28800L) * 10000000L);
+            return BaseTime.AddTicks((dateTimeFromXml + 28800L) * TimeSpan.TicksPerSecond);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace CydeDex.utility
         /// <returns></returns>
         public static long GetWeixinDateTime(DateTime dateTime)
         {
-            return ((dateTime.Ticks - BaseTime.Ticks) / 10000000L) - 28800L;
+            return ((dateTime.Ticks - BaseTime.Ticks) / TimeSpan.TicksPerSecond) - 28800L;
         }
     }
 }
