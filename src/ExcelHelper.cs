@@ -213,11 +213,11 @@ namespace CydeDex.utility
                     return "0|Excel文件不能超过100M。";
                 }
                 //取得上传文件的后缀
-                string _fileName = Path.GetExtension(file.FileName).ToLower();
+                string _fileExt = Path.GetExtension(file.FileName).ToLower();
                 //判断文件格式是否允许上传
-                if (CheckFileExt(_fileName))
+                if (CheckFileExt(_fileExt))
                 {
-                    string dateFileName = GetFileName() + _fileName;
+                    string dateFileName = GetFileName() + _fileExt;
                     string _savePath = @"/u/Excel/";
                     //建立文件物理路径
                     string savePath = HttpContext.Current.Server.MapPath(_savePath);
