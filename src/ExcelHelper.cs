@@ -328,9 +328,9 @@ namespace CydeDex.utility
         /// <param name="hiddenIndex">需要隐藏的列下标，以逗号分隔</param>
         public static string Export(DataTable dt, string title = "", string hiddenIndex = "")
         {
-            string filePath, csvName;
-            csvName = DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
-            filePath = System.Web.HttpContext.Current.Server.MapPath("~/Excel/" + csvName + ".xlsx");
+            string filePath, fileName;
+            fileName = DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
+            filePath = System.Web.HttpContext.Current.Server.MapPath("~/Excel/" + fileName + ".xlsx");
             if (!string.IsNullOrEmpty(filePath) && dt != null && dt.Rows.Count > 0)
             {
                 //创建工作簿                
@@ -388,7 +388,7 @@ namespace CydeDex.utility
                     xssfworkbook = null;
                 }
             }
-            return "/Excel/" + csvName + ".xlsx";
+            return "/Excel/" + fileName + ".xlsx";
         }
         #region 合位导出
         /// <summary>
@@ -433,9 +433,9 @@ namespace CydeDex.utility
         public static string Export(JArray dataLst, string[,] columns, string title = "")
         {
 
-            string filePath, csvName;
-            csvName = "智选云商" + title + DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
-            filePath = System.Web.HttpContext.Current.Server.MapPath("~/excel/" + csvName + ".xlsx");
+            string filePath, fileName;
+            fileName = "智选云商" + title + DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
+            filePath = System.Web.HttpContext.Current.Server.MapPath("~/excel/" + fileName + ".xlsx");
             if (!string.IsNullOrEmpty(filePath) && dataLst.Count > 0)
             {
                 //创建工作簿                
@@ -487,7 +487,7 @@ namespace CydeDex.utility
                     xssfworkbook = null;
                 }
             }
-            return "/excel/" + csvName + ".xlsx";
+            return "/excel/" + fileName + ".xlsx";
         }
 
         #endregion
@@ -495,9 +495,9 @@ namespace CydeDex.utility
 
         public static string Export(List<JArray> listData, string[,] columns, JObject total, string title = "")
         {
-            string filePath, csvName;
-            csvName = DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
-            filePath = System.Web.HttpContext.Current.Server.MapPath("~/Excel/" + csvName + ".xlsx");
+            string filePath, fileName;
+            fileName = DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
+            filePath = System.Web.HttpContext.Current.Server.MapPath("~/Excel/" + fileName + ".xlsx");
             if (!string.IsNullOrEmpty(filePath) && listData.Count > 0)
             {
                 //创建工作簿                
@@ -565,7 +565,7 @@ namespace CydeDex.utility
                     xssfworkbook = null;
                 }
             }
-            return "/Excel/" + csvName + ".xlsx";
+            return "/Excel/" + fileName + ".xlsx";
 
         }
 
@@ -579,9 +579,9 @@ namespace CydeDex.utility
         public static string Export1(JArray dataLst, string[,] columns, string title = "")
         {
             int row = 0;
-            string filePath, csvName;
-            csvName = "智选云商" + title + DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
-            filePath = System.Web.HttpContext.Current.Server.MapPath("~/excel/" + csvName + ".xlsx");
+            string filePath, fileName;
+            fileName = "智选云商" + title + DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
+            filePath = System.Web.HttpContext.Current.Server.MapPath("~/excel/" + fileName + ".xlsx");
             if (!string.IsNullOrEmpty(filePath) && dataLst.Count > 0)
             {
                 //创建工作簿                
@@ -633,7 +633,7 @@ namespace CydeDex.utility
                     xssfworkbook = null;
                 }
             }
-            return "/excel/" + csvName + ".xlsx";
+            return "/excel/" + fileName + ".xlsx";
         }
         /// <summary>
         /// 设置标题
@@ -699,9 +699,9 @@ namespace CydeDex.utility
                 string[] numArray = num.Split(',');
                 rangeArray.Add(new CellRangeAddress(int.Parse(numArray[0]), int.Parse(numArray[1]), int.Parse(numArray[2]), int.Parse(numArray[3])));
             }
-            string filePath, csvName;
-            csvName = DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
-            filePath = System.Web.HttpContext.Current.Server.MapPath("~/Excel/" + csvName + ".xlsx");
+            string filePath, fileName;
+            fileName = DateTime.Now.ToString("yyyyMMdd") + Commons.RndNum(6);
+            filePath = System.Web.HttpContext.Current.Server.MapPath("~/Excel/" + fileName + ".xlsx");
             if (!string.IsNullOrEmpty(filePath) && dt != null && dt.Rows.Count > 0)
             {
                 //创建工作簿
@@ -753,7 +753,7 @@ namespace CydeDex.utility
                     xssfworkbook = null;
                 }
             }
-            return "/Excel/" + csvName + ".xlsx";
+            return "/Excel/" + fileName + ".xlsx";
         }
 
         public static bool IsSetCell(List<CellRangeAddress> rangeArray, int rowNum, int cellNum)
